@@ -3,7 +3,6 @@
  */
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using SukiUI;
 using Avalonia.Media;
 
 namespace Lagerprogramm.ViewModels

@@ -9,7 +9,6 @@ using Avalonia.Controls;
 using Avalonia.Interactivity;
 using Lagerprogramm.Models;
 using Lagerprogramm.ViewModels;
-using SukiUI.Controls;
 
 namespace Lagerprogramm.Views;
 
