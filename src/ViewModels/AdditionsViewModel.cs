@@ -28,7 +28,7 @@ namespace Lagerprogramm.ViewModels
         private ObservableCollection<TransactionLine> _lines = new();
 
         [ObservableProperty]
-        private DateTime _date = DateTime.Now;
+        private DateTimeOffset _date = DateTime.Now;
 
         [ObservableProperty]
         private string _comment = string.Empty;
@@ -97,7 +97,7 @@ namespace Lagerprogramm.ViewModels
 
             var addition = new Addition
             {
-                Date = Date,
+                Date = Date.DateTime,
                 Comment = Comment.Trim(),
                 Lines = normalized
             };

@@ -30,7 +30,7 @@ namespace Lagerprogramm.ViewModels
         /// </summary>
         [ObservableProperty] private ObservableCollection<Deduction> _deductions = new();
         [ObservableProperty] private ObservableCollection<TransactionLine> _lines = new();
-        [ObservableProperty] private DateTime _date = DateTime.Now;
+        [ObservableProperty] private DateTimeOffset _date = DateTime.Now;
         [ObservableProperty] private string _comment = string.Empty;
         [ObservableProperty] private string _customer = string.Empty;
         [ObservableProperty] private bool _generateDeliveryNote;
@@ -93,7 +93,7 @@ namespace Lagerprogramm.ViewModels
             // clearing the form later does not change the stored record.
             var deduction = new Deduction
             {
-                Date = Date,
+                Date = Date.DateTime,
                 Comment = Comment.Trim(),
                 Customer = Customer.Trim(),
                 GenerateDeliveryNote = GenerateDeliveryNote,
