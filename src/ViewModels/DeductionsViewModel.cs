@@ -82,11 +82,12 @@ namespace Lagerprogramm.ViewModels
             if (Lines.Any(l => string.IsNullOrWhiteSpace(l.PartInternalNumber) || l.Quantity <= 0)) return;
 
             // Checks every row before anything changes, so one unknown part or short stock leaves
-            // all stock and records untouched.
+            // all stock and records untouched; rows naming the same part count against its stock
+            // together.
             foreach (var line in Lines)
             {
-                var part = _appData.Parts.FirstOrDefault(p => p.InternalPartNumber == line.PartInternalNumber);
-                if (part == null || part.StockQuantity < line.Quantity) return;
+                var part = _appData.Parts.FirstOrDefault(p => p.InternalPartNumber == line.PartInternalNumber.Trim());
+                if (part == null || part.StockQuantity < Lines.Where(l => l.PartInternalNumber.Trim() == part.InternalPartNumber).Sum(l => l.Quantity)) return;
             }
 
             // Rows are copied into new TransactionLine objects with trimmed part numbers, so

@@ -196,7 +196,7 @@ public class JobTests
         AddPart(_main, "A1", 1m);
         Receive("A1", 2);
         var deductions = Deductions;
-        foreach (var bad in new[] { ("X9", 1), ("A1", 3) })
+        foreach (var bad in new[] { ("X9", 1), ("A1", 3), ("A1", 2) })
         {
             Fill(deductions.Lines, ("A1", 1), bad);
             deductions.SaveCommand.Execute(null);
