@@ -25,14 +25,14 @@ public partial class DeductionSearchDialog : Window
         KeyDown += OnKeyDown;
     }
     
-    public async Task<Deduction?> ShowDeductionSearch(ObservableCollection<Deduction> deductions, Window? parent)
+    public async Task<Deduction?> ShowDeductionSearch(ObservableCollection<Deduction> deductions, Window parent)
     {
         // Reset so that reusing this window returns null unless a new pick is made.
         SelectedDeduction = null;
         var viewModel = new DeductionSearchDialogViewModel(deductions);
         DataContext = viewModel;
         
-        await ShowDialog(parent!);
+        await ShowDialog(parent);
         
         return SelectedDeduction;
     }
