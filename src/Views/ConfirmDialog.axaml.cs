@@ -21,8 +21,7 @@ public partial class ConfirmDialog : Window
         // created MessageText and its default text is replaced.
         var dialog = new ConfirmDialog { MessageText = { Text = message } };
         // Closing the window without either button gives default(bool), so it reads as No.
-        var result = await dialog.ShowDialog<bool>(owner);
-        return result;
+        return await dialog.ShowDialog<bool>(owner);
     }
 
     private void OnYes(object sender, RoutedEventArgs e) => Close(true);
