@@ -84,7 +84,7 @@ namespace Lagerprogramm.ViewModels
             if (Lines.Count == 0) return;
 
             // Einfache Validierung: keine leere PartNr und Menge > 0
-            if (Lines.Any(l => string.IsNullOrWhiteSpace(l.PartInternalNumber) || !(l.Quantity > 0)))
+            if (Lines.Any(l => string.IsNullOrWhiteSpace(l.PartInternalNumber) || l.Quantity <= 0))
                 return;
 
             // Copies are stored so the saved receipt shares no line objects with the form, which
